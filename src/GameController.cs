@@ -290,6 +290,7 @@ public class GameController : MonoBehaviour {
 				if (tmp.CompareTag("Player")) {
 					playerController = tmp.GetComponent<PlayerController>();
 					playerGame = tmp;
+					tmp.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController[] { playerAnimator1, playerAnimator2, playerAnimator3 } [GamePrefs.GetSelectPlayer() - 1];
 				} else if (tmp.CompareTag("Coin")) {
 					totalCoin++;
 				}
