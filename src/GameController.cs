@@ -413,6 +413,9 @@ public class GameController : MonoBehaviour {
 		int coinTmp = 0;
 		int scoreTmp = 0;
 
+		completeCoinText.text = coinTmp.ToString ();
+		completeScoreText.text = scoreTmp.ToString ();
+
 		// One bonus coin per 50 score, so 230 gives 4. At 10 points per enemy that is one coin per
 		// 5 enemies.
 		int bonusCoin = scoreValue / 50;

@@ -138,10 +138,12 @@ public class JobTests : GameTest
     [Fact]
     public void ReplayNextLevelAndBackToMain()
     {
-        Play("level 1", "coin", "replay");
+        Play("level 1", "coin", "mushroom", "wait 6", "replay");
         Assert.Equal(5, Live("Coin").Length);
-        Assert.StartsWith("== Game\ncoins 0", Host.Screen());
-        More("mushroom", "wait 6", "next");
+        Assert.StartsWith("== Game\ncoins 0  score 0  life 110", Host.Screen());
+        // The box shows this run's counts, not the last run's.
+        Assert.EndsWith("[level complete] coins 0  score 0  stars 1  [next level]\n", More("mushroom", "wait 6"));
+        More("next");
         Assert.Same(MainController.instance.levelAssets[1], MainController.instance.levelChoose);
         Assert.Equal(20, Live("Coin").Length);
         Assert.Equal("== Main\nlevel 1  stars 1\nlevel 2  stars 0\n", More("main"));
