@@ -221,21 +221,23 @@ namespace UnityEngine
                 script.started = true;
                 Call(script, "Start");
             }
-            foreach (string method in new[] { "FixedUpdate", "Update", null, "LateUpdate" })
+            Each("FixedUpdate");
+            Each("Update");
+            foreach (Coroutine c in coroutines.Where(c => c.steppedAt < frame && c.wakeAt <= time + 1e-6).ToList())
             {
-                if (method == null)
-                    foreach (Coroutine c in coroutines.ToList().Where(c => c.steppedAt < frame && c.wakeAt <= time + 1e-6))
-                    {
-                        if (c.owner == null)
-                            coroutines.Remove(c);
-                        else if (coroutines.Contains(c))
-                            c.Step();
-                    }
-                else
-                    foreach (MonoBehaviour script in Scripts(true))
-                        Call(script, method);
+                if (c.owner == null)
+                    coroutines.Remove(c);
+                else if (coroutines.Contains(c))
+                    c.Step();
             }
+            Each("LateUpdate");
             pressed.Clear();
+        }
+
+        private static void Each(string method)
+        {
+            foreach (MonoBehaviour script in Scripts(true))
+                Call(script, method);
         }
 
         private static List<MonoBehaviour> Scripts(bool started)
