@@ -6,6 +6,13 @@ Console.WriteLine(Host.Screen());
 string line;
 while ((line = Console.ReadLine()) != null)
 {
-    Host.Run(line);
+    try
+    {
+        Host.Run(line);
+    }
+    catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+    {
+        Console.WriteLine("'" + line + "' needs a number: a level shown below, or seconds");
+    }
     Console.WriteLine(Host.Screen());
 }
