@@ -37,8 +37,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            go.kept = true;
+            ((GameObject)target).kept = true;
         }
 
         /// <summary>Copies a prefab, with its components' field values, to a place in the scene and runs Awake.</summary>
@@ -109,14 +108,12 @@ namespace UnityEngine
 
         internal override void Remove()
         {
-            if (destroyed)
-                return;
             base.Remove();
             Engine.objects.Remove(this);
             foreach (Component component in components)
                 component.destroyed = true;
             foreach (Transform child in transform.children)
-                child.gameObject.Remove();
+                Destroy(child.gameObject);
         }
     }
 
