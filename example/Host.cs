@@ -161,6 +161,7 @@ public static class Host
         game.mushroom = Prefab("Mushroom", "Mushroom", true);
         game.mushroom.AddComponent<Animator>();
         game.mushroom.AddComponent<MushroomController>();
+        game.coinBox = Prefab("CoinBox", "Untagged");
     }
 
     /// <summary>Runs frames, after each delivering the contacts of walking monsters.</summary>

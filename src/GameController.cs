@@ -182,6 +182,8 @@ public class GameController : MonoBehaviour {
 
 		panelLoading.ShowLoading ();
 
+		// The last run's result box may still be counting; its counts and banking would read this run.
+		StopAllCoroutines ();
 		ClearObjects ();
 
 		levelCompleteBox.SetActive (false);
@@ -242,6 +244,7 @@ public class GameController : MonoBehaviour {
 			case "Board": asset = board; break;
 			case "HideWall": asset = hideWall; break;
 			case "Mushroom": asset = mushroom; break;
+			case "CoinBox": asset = coinBox; break;
 			}
 			if (asset != null) {
 				assets.Add(firstGid, asset);

@@ -150,6 +150,8 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) { Engine.coroutines.Remove(routine); }
+
+        public void StopAllCoroutines() { Engine.coroutines.RemoveAll(c => c.owner == this); }
     }
 
     public class Transform : Component

@@ -20,6 +20,7 @@ public class JobTests : GameTest
         Assert.Equal("Game", Host.scene);
         Assert.Same(MainController.instance.levelAssets[1], MainController.instance.levelChoose);
         Assert.Equal(20, Live("Coin").Length);
+        Assert.Single(Live("CoinBox"));
         Assert.Contains("Sound: ButtonHit", log.ToString());
     }
 
@@ -147,5 +148,10 @@ public class JobTests : GameTest
         Assert.Same(MainController.instance.levelAssets[1], MainController.instance.levelChoose);
         Assert.Equal(20, Live("Coin").Length);
         Assert.Equal("== Main\nlevel 1  stars 1\nlevel 2  stars 0\n", More("main"));
+        // Replay while the box still counts ends that tally: no star or ad comes in the new run.
+        More("level 1", "coin", "coin", "mushroom", "wait 1.2", "replay");
+        log.GetStringBuilder().Clear();
+        More("wait 6");
+        Assert.DoesNotContain("Ad: interstitial shown", log.ToString());
     }
 }
