@@ -152,6 +152,7 @@ public class JobTests : GameTest
         More("level 1", "coin", "coin", "mushroom", "wait 1.2", "replay");
         log.GetStringBuilder().Clear();
         More("wait 6");
+        Assert.DoesNotContain("Sound: StarHit", log.ToString());
         Assert.DoesNotContain("Ad: interstitial shown", log.ToString());
     }
 }
