@@ -251,13 +251,13 @@ public class GameController : MonoBehaviour {
 			}
 		}
 
-		int background = 0;
+		int backgroundIndex = 0;
 		mapNodes = xmlDoc.GetElementsByTagName ("property");
 		// Only the first property is read, and only if its name is "Background". Its value must be
 		// a valid index into backgroundAssets.
 		if (mapNodes.Count > 0 && mapNodes[0].Attributes["name"].Value.Equals("Background")) {
-			background = int.Parse(mapNodes[0].Attributes["value"].Value);
-			this.background.GetComponent<SpriteRenderer> ().sprite = backgroundAssets [background];
+			backgroundIndex = int.Parse(mapNodes[0].Attributes["value"].Value);
+			background.GetComponent<SpriteRenderer> ().sprite = backgroundAssets [backgroundIndex];
 		}
 
 		mapNodes = xmlDoc.GetElementsByTagName ("data");
@@ -452,7 +452,7 @@ public class GameController : MonoBehaviour {
 
 		int star = 1;
 		// With no coins on the map the rate is Infinity or NaN, and both fall through to 3 stars.
-		float rate = (float)coinValue / (float)totalCoin;
+		float rate = (float)coinValue / totalCoin;
 		if (rate <= 0.55f) {
 			star = 1;
 		} else if (rate < 0.95f) {
