@@ -13,7 +13,7 @@ public class LevelButtonController : MonoBehaviour {
 		// null and Awake throws.
 		text = transform.Find ("Text").gameObject.GetComponent<Text> ();
 
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < stars.Length; i++) {
 			stars [i] = transform.Find ("Star " + (i + 1)).gameObject;
 			stars [i].SetActive (false);
 		}
