@@ -73,9 +73,7 @@ public static class SecurePlayerPrefs
     public static bool HasKey(string key)
     {
         string md5Key = GenerateMD5(key);
-        bool hasKey = PlayerPrefs.HasKey(md5Key);
-
-        return hasKey;
+        return PlayerPrefs.HasKey(md5Key);
     }
 
     /// <summary>
