@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job of the game, each played through the example's commands.</summary>
-public class JobTests : GameTest
+/// <summary>One test for each thing the game does, played through the example's commands.</summary>
+public class GameplayTests : GameTest
 {
     [Fact]
     public void MainMenuShowsEachLevelWithItsSavedStarsAndABanner()
